@@ -1,0 +1,568 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using System.Collections.Generic;
+using Amazon.Runtime;
+using Amazon.CognitoIdentity;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.DataModel;
+using Amazon.Util;
+using GeneralExtension;
+using SimpleJSON;
+
+using Amazon.DynamoDBv2.DocumentModel;
+
+using System.Text;
+using UnityEngine.Networking;
+using System.Collections;
+
+
+public class AWSServicesInitializerScript : MonoBehaviour
+{
+
+
+    public  UserLogin loginPageScript;
+    public string cognitoIdentityPoolString;
+
+    CognitoAWSCredentials credentials;
+    IAmazonDynamoDB _client;
+
+    private DynamoDBContext _context;
+    public static AWSServicesInitializerScript _instance;
+    public AWSServicesInitializerScript(){
+		
+	}
+
+    public Text playerName;
+    public Text playerPosition;
+    public Text playerMatchesPlayed;
+    public Text playerScore;
+
+    public Text[] lbName;
+    public Text[] lbScore;
+    public Text[] lbMatchesPlayed;
+
+    DynamoDBContext Context
+    {
+        get
+        {
+            if (this._context == null)
+            {
+                this._context = new DynamoDBContext(_client, new DynamoDBContextConfig()
+                {
+                    Conversion = DynamoDBEntryConversion.V2
+                });
+            }
+
+            return this._context;
+        }
+    }
+
+    void GetDeviceId()
+    {
+        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+
+        AndroidJavaObject mActivityContext1 = currentActivity.Call<AndroidJavaObject>("getContentResolver");
+        AndroidJavaClass clsSecure = new AndroidJavaClass("android.provider.Settings$Secure");
+        Controller.DeviceID = clsSecure.CallStatic<string>("getString", mActivityContext1, "android_id");
+            Controller.DeviceID = SystemInfo.deviceUniqueIdentifier;
+        Debug.Log("Dv 111111111::" + Controller.DeviceID);
+        PlayerPrefs.SetString("setdeviceid", Controller.DeviceID);
+    }
+
+    void Start()
+    {
+        Amazon.UnityInitializer.AttachToGameObject(this.gameObject);
+        _instance = this;
+        AWSConfigs.HttpClient = AWSConfigs.HttpClientOption.UnityWebRequest;
+        credentials = new CognitoAWSCredentials(
+     this. cognitoIdentityPoolString, // Identity Pool ID
+     Amazon.RegionEndpoint.APSouth1              // Region
+ );
+        try
+        {
+            
+            credentials.GetIdentityIdAsync(delegate (AmazonCognitoIdentityResult<string> result)
+            {
+               
+                if (result.Exception != null)
+                {
+                   
+                    Debug.LogError("exception hit: " + result.Exception.Message);
+                }
+                else
+                {
+                    Debug.Log("CreateClient Called No Exception");
+                    Debug.Log("Client is Set" + _client);
+
+                }
+
+
+                _client = new AmazonDynamoDBClient(credentials, Amazon.RegionEndpoint.APSouth1);
+                if (PlayerPrefs.HasKey("setdeviceid"))
+                {
+                    Controller.DeviceID = PlayerPrefs.GetString("setdeviceid", string.Empty);
+                    Debug.Log("Dv qq::" + Controller.DeviceID);
+                }
+                else
+                {
+                    GetDeviceId();
+                    CreateDeviceId();
+                }
+
+
+            });
+
+        }
+        catch (Exception ex)
+        {
+            Debug.Log("Exception" + ex.ToString());
+        }
+
+    }
+
+    public void savePlayerData(string userName,string DeviceID ,int score,string id)
+    {
+        
+        PlayerEntity DataEntity = new PlayerEntity()
+        {
+            PlayerId =id,
+            PlayerName = userName,
+            PlayerScore=score,
+            deviceId= DeviceID
+        };
+        try
+        {
+
+            Context.SaveAsync(DataEntity, (result) =>
+            {
+                if (result.Exception == null)
+                {
+
+                    Debug.Log(":: Player Credits data registered");
+                }
+                else
+                {
+                    Debug.Log(":: Couldn't register player credits data");
+                }
+            });
+        }
+        catch (Exception et)
+        {
+            Debug.Log("Exception::" + et.ToString());
+        }
+    }
+
+    public void getPlayerData(string PlayerID)
+    {
+        PlayerEntity results = null;
+
+        try
+        {
+            Context.LoadAsync<PlayerEntity>(PlayerID, (result1) =>
+            {
+                if (result1.Exception == null)
+                {
+                    results = result1.Result;
+                    if (results != null)
+                    {
+                        Debug.Log("Phone Number" + results.PlayerPhoneNumber);
+                    }
+                }
+            });
+        }
+        catch (Exception et)
+        {
+            Debug.Log("Exception::" + et.ToString());
+        }
+        }
+
+    void deletePlayerData(string PlayerID)
+    {
+        Context.DeleteAsync<PlayerEntity>(PlayerID, (res) =>
+        {
+            if (res.Exception == null)
+            {
+                Context.LoadAsync<PlayerEntity>((PlayerID),
+                (AmazonDynamoDBResult<PlayerEntity> result) =>
+                {
+                    PlayerEntity bookRetrieved = result.Result;
+                    if (bookRetrieved == null)
+                    {
+                        Debug.Log("DELTED::::");
+                    }
+                });
+            }
+        });
+    }
+
+    public void updatePlayerData( string PlayerID,int score,int mp)
+    {
+        DeviceEntity bookRetrieved = null;
+        Context.LoadAsync<DeviceEntity>((PlayerID),
+        (AmazonDynamoDBResult<DeviceEntity> result) =>
+        {
+            if (result.Exception == null)
+            {
+                bookRetrieved = result.Result;
+                bookRetrieved.PlayerScore = score;
+                bookRetrieved.matchPlayed = mp;
+                Context.SaveAsync<DeviceEntity>(bookRetrieved, (res) =>
+                {
+                    if (res.Exception == null)
+                    {
+                        Debug.Log("Updated::");
+                    }
+                });
+            }
+        });
+    }
+
+    public void updatePlayerDataSigned(string PlayerID, int score, int mp)
+    {
+        PlayerEntity bookRetrieved = null;
+        Debug.Log("ID ::" + PlayerID);
+        Debug.Log("sssssssssssss ::" + PlayerID+"::"+ score); 
+        Context.LoadAsync<PlayerEntity>((PlayerID),
+        (AmazonDynamoDBResult<PlayerEntity> result) =>
+        {
+            Debug.Log("sdsss::::" + result.Exception);
+            if (result.Exception == null)
+            {
+                bookRetrieved = result.Result;
+                bookRetrieved.PlayerScore = score;
+                bookRetrieved.matchPlayed = mp;
+                Context.SaveAsync<PlayerEntity>(bookRetrieved, (res) =>
+                {
+                    if (res.Exception == null)
+                    {
+                        Debug.Log("Updated SIGNEDDDDDDDDDDDDDDDDDDDDDDd::");
+                    }
+                });
+            }
+        });
+    }
+
+
+    
+
+    public void signInUserData(string emailId)
+    {
+        PlayerLogin playerEntity = null;
+        loginPageScript.LoadingScreen.SetActive(true);
+        try
+            {
+                Context.LoadAsync<PlayerLogin>(emailId, (result) =>
+            {
+                if (result.Exception == null)
+                {
+                    playerEntity = result.Result;
+                    if (playerEntity != null)
+                    {
+                        loginPageScript.LoadingScreen.SetActive(false);
+                        Debug.Log("OLD USER PlayerId :: " + playerEntity.PlayerId);
+                        if (loginPageScript.LoginPassword.Equals(playerEntity.PlayerPassword))
+                        {
+                            Debug.Log("LoginSuccessssss :: ");
+                            loginPageScript.HideSignInPanel();
+                            Controller.userName = playerEntity.PlayerName;
+                            PlayerPrefs.SetString("userName", Controller.userName);
+                            loginPageScript.userName.text = "Welcome, " + Controller.userName;
+                            loginPageScript.userName.gameObject.SetActive(true);
+                            loginPageScript.signInBtn.SetActive(false);
+                            loginPageScript.ShowPopupPanel("LOGIN SUCCESS");
+                            string id = playerEntity.PlayerId;
+                            PlayerPrefs.SetString("pId", id);
+                            savePlayerData(Controller.userName, Controller.DeviceID, 0, id);
+
+
+                        }
+                        else
+                        {
+                            Debug.Log("Login Faill :: " + playerEntity.PlayerId);
+                            loginPageScript.HideSignInPanel();
+                            loginPageScript.ShowPopupPanel("LOGIN FAILED");
+
+                        }
+
+                    }
+                    else
+                    {
+                        loginPageScript.LoadingScreen.SetActive(false);
+                        Debug.Log("UNIQUE USER::");
+                        loginPageScript.HideSignInPanel();
+                        loginPageScript.ShowRegistrationPanel();
+                        loginPageScript.ShowPopupPanel("New User. Register Now!");
+
+                    }
+
+                }
+            });
+        }
+        catch (Exception et)
+        {
+            Debug.Log("Exception::" + et.ToString());
+        }
+
+    }
+
+    public void RetrieveDataEmail(string emailId)
+    {
+        PlayerLogin playerEntity = null;
+
+        try
+        {
+            Context.LoadAsync<PlayerLogin>(emailId, (result) =>
+            {
+                if (result.Exception == null)
+                {
+                    playerEntity = result.Result;
+                    if (playerEntity != null)
+                    {
+
+                        Debug.Log("OLD USER PlayerId :: " + playerEntity.PlayerId);
+
+                    }
+                    else
+                    {
+
+                        Debug.Log("UNIQUE USER::");
+
+                    }
+
+                }
+            });
+        }
+        catch (Exception et)
+        {
+            Debug.Log("Exception::" + et.ToString());
+        }
+    }
+    public void CreateNewPlayer(string emailId)
+    {
+        loginPageScript.LoadingScreen.SetActive(true);
+        if (!checkIfUserAlreadyRegistered(emailId))
+        {
+            PlayerLogin DataEntity = new PlayerLogin()
+            {
+                PlayerId = System.Guid.NewGuid().ToString(),
+                PlayerName = loginPageScript.RegisteredUsername,
+                emailId = emailId,
+                PlayerPassword = loginPageScript.RegisteredPassword,
+
+            };
+            try
+            {
+                Context.SaveAsync(DataEntity, (result) =>
+                {
+                    if (result.Exception == null)
+                    {
+                        loginPageScript.LoadingScreen.SetActive(false);
+                        loginPageScript.ShowPopupPanel("Registerd Successfully.");
+                        loginPageScript.HideRegistrationPanel();
+                        Controller.userName = DataEntity.PlayerName;
+                        PlayerPrefs.SetString("userName", Controller.userName);
+                        string id = DataEntity.PlayerId;
+                        PlayerPrefs.SetString("pId", id);
+                        savePlayerData(Controller.userName, Controller.DeviceID, 0, id);
+                        loginPageScript.userName.text = "Welcome, " + Controller.userName;
+                        loginPageScript.userName.gameObject.SetActive(true);
+                        loginPageScript.signInBtn.SetActive(false);
+                        CreateLeaderBoard(id, Controller.userName);
+                        Debug.Log(":: Player Credits data registered");
+
+                    }
+                    else
+                    {
+                        loginPageScript.LoadingScreen.SetActive(false);
+                        loginPageScript.ShowPopupPanel("Registratin Failed.");
+                        Debug.Log(":: Couldn't register player credits data ::" + result.Exception);
+                    }
+
+                });
+            }
+            catch (Exception et)
+            {
+                loginPageScript.LoadingScreen.SetActive(false);
+                Debug.Log("Exception::" + et.ToString());
+            }
+        }
+        else
+        {
+            loginPageScript.LoadingScreen.SetActive(false);
+            loginPageScript.ShowPopupPanel("User Already Registered.");
+        }
+
+    }
+
+    bool checkIfUserAlreadyRegistered(string emailId)
+    {
+        bool isRegistered = false;
+
+        PlayerLogin playerEntity = null;
+        try
+        {
+            Context.LoadAsync<PlayerLogin>(emailId, (result) =>
+            {
+                if (result.Exception == null)
+                {
+                    playerEntity = result.Result;
+                    if (playerEntity != null)
+                    {
+
+                        Debug.Log("OLD USER PlayerId :: " + playerEntity.PlayerId);
+
+                        isRegistered = true;
+                    }
+                    else
+                    {
+                        isRegistered = false;
+
+                    }
+
+
+                }
+            });
+        }
+        catch (Exception et)
+        {
+            Debug.Log("Exception::" + et.ToString());
+            isRegistered = false;
+        }
+
+
+        return isRegistered;
+
+    }
+	
+	  
+    public void CreateDeviceId()
+    {
+        DeviceEntity DataEntity = new DeviceEntity()
+        {
+            deviceid= Controller.DeviceID,
+            PlayerId = System.Guid.NewGuid().ToString(),
+          
+        };
+        try
+        {
+            Context.SaveAsync(DataEntity, (result) =>
+            {
+                if (result.Exception == null)
+                {
+
+                    Debug.Log(":: Player Credits data registered");
+                }
+                else
+                {
+                    Debug.Log(":: Couldn't register player credits data ::" + result.Exception);
+                }
+
+            });
+        }
+        catch (Exception et)
+        {
+            Debug.Log("Exception::" + et.ToString());
+        }
+    }
+
+
+    public void CreateLeaderBoard(string id,string name)
+    {
+        LeaderBoardEntity DataEntity = new LeaderBoardEntity()
+        {
+            Season = "S_1",
+            PlayerId = id,
+            PlayerName = name,
+            Score = 0,
+            matchesPlayed="0"
+        };
+        try
+        {
+            Context.SaveAsync(DataEntity, (result) =>
+            {
+                if (result.Exception == null)
+                {
+
+                    Debug.Log(":: Player Credits data registered");
+                }
+                else
+                {
+                    Debug.Log(":: Couldn't register player credits data ::" + result.Exception);
+                }
+
+            });
+        }
+        catch (Exception et)
+        {
+            Debug.Log("Exception::" + et.ToString());
+        }
+    }
+
+    public void updateLeaderBoardData(string PlayerID, int score,int mp, string name)
+    {
+        LeaderBoardEntity DataEntity = null;
+
+        {
+            DataEntity = new LeaderBoardEntity()
+            {
+                Season = "S_1",
+                PlayerName = name,
+                Score = score,
+                matchesPlayed = mp.ToString(),
+                PlayerId = PlayerID
+            };
+            Context.SaveAsync(DataEntity, (result) =>
+            {
+                Debug.Log("result.Exception ::" + result.Exception);
+
+            });
+        }
+
+    }
+
+    public IEnumerator getLeaderboard(string pid)
+    {
+        loginPageScript.LoadingScreen.SetActive(true);
+        string url = "https://leaderboard-api.example/dev/leaderboard";
+        string PostData = "{\"PlayerId\":\"" + pid + "\",\"Season\":\"S_1\"}";
+        Dictionary<string, string> headers = new Dictionary<string, string>();
+        headers.Add("Content-Type", "application/json");
+        byte[] pData = Encoding.ASCII.GetBytes(PostData.ToCharArray());
+        WWW download = new WWW(url, pData, headers);
+        yield return download;
+        Debug.Log("::LOG>>[[::Request::=============>>>" + PostData + "::][::Response::=============>>>" + download.text + "::]]");
+        JSONNode _node = JSONNode.Parse(download.text);
+        loginPageScript.LoadingScreen.SetActive(false);
+
+            string playerPosition1 = (string)_node["position"];
+            Debug.Log("poss::" + playerPosition1);
+            playerPosition.text = playerPosition1.ToString();
+
+            string Playername = (string)_node["player"]["PlayerName"];
+            playerName.text = Playername;
+        Debug.Log("Playername::" + Playername);
+
+        string MatchesPlayed = (string)_node["player"]["matchesPlayed"];
+        Debug.Log("MatchesPlayed::" + MatchesPlayed);
+        playerMatchesPlayed.text =MatchesPlayed.ToString();
+
+        string playerScore1 = (string)_node["player"]["Score"];
+        Debug.Log("playerScore::" + playerScore1);
+        playerScore.text = playerScore1.ToString();
+
+
+        for (int i = 0; i < 10; i++)
+        {
+            string Pname = (string)_node["top"][i]["PlayerName"];
+            lbName[i].text = Pname;
+
+            string PScore = (string)_node["top"][i]["Score"];
+            lbScore[i].text = PScore;
+            string mp = (string)_node["top"][i]["matchesPlayed"];
+            lbMatchesPlayed[i].text = mp;
+        }
+    }
+
+}
