@@ -7,7 +7,6 @@ using Amazon.CognitoIdentity;
 using Amazon.DynamoDBv2;
 using Amazon.DynamoDBv2.DataModel;
 using Amazon.Util;
-using GeneralExtension;
 using SimpleJSON;
 
 using Amazon.DynamoDBv2.DocumentModel;
@@ -23,6 +22,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     public  UserLogin loginPageScript;
     public string cognitoIdentityPoolString;
+    public string leaderboardUrl = "https://leaderboard-api.example/dev/leaderboard";
 
     CognitoAWSCredentials credentials;
     IAmazonDynamoDB _client;
@@ -525,7 +525,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
     public IEnumerator getLeaderboard(string pid)
     {
         loginPageScript.LoadingScreen.SetActive(true);
-        string url = "https://leaderboard-api.example/dev/leaderboard";
+        string url = leaderboardUrl;
         string PostData = "{\"PlayerId\":\"" + pid + "\",\"Season\":\"S_1\"}";
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");

@@ -8,15 +8,15 @@ using Amazon.Runtime;
 using Amazon;
 
 /// <summary>
-/// Season is the only key, so the table holds one item per season; saving another entry with the
-/// same Season replaces the previous one.
+/// Season and PlayerId make the key, so the table holds one item per player and season; saving
+/// again for the same player and season replaces that player's item.
 /// </summary>
 [DynamoDBTable("ScoreBoard")]
 public class LeaderBoardEntity
 {
     [DynamoDBHashKey]
     public string Season { get; set; }
-    [DynamoDBProperty]
+    [DynamoDBRangeKey]
     public string PlayerId { get; set; }
     [DynamoDBProperty]
     public int Score { get; set; }
@@ -65,4 +65,17 @@ public class PlayerLogin
     [DynamoDBProperty]
     public string PlayerPassword { get; set; }
 
+}
+
+[DynamoDBTable("DeviceData")]
+public class DeviceEntity
+{
+    [DynamoDBHashKey]
+    public string deviceid { get; set; }
+    [DynamoDBProperty]
+    public string PlayerId { get; set; }
+    [DynamoDBProperty]
+    public int PlayerScore { get; set; }
+    [DynamoDBProperty]
+    public int matchPlayed { get; set; }
 }
