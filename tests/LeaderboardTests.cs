@@ -1,0 +1,49 @@
+using System;
+using SimpleJSON;
+using Xunit;
+
+public class LeaderboardTests : IClassFixture<Backend>
+{
+    [Fact]
+    public void LeaderboardRanksThePlayersByScore()
+    {
+        Scene scene = null;
+        foreach ((string name, int score) in new[] { ("gina", 1), ("hank", 3), ("ivan", 2) })
+        {
+            string email = Guid.NewGuid().ToString("N") + "@mail.test";
+            scene = Backend.NewDevice();
+            scene.Do("register", name, email, "secret", email);
+            for (int i = 0; i < score; i++)
+                scene.Do("hit", "border_left");
+            scene.Do("hit", "spike");
+        }
+        scene.Do("leaderboard");
+        Assert.True(scene.login.lbObj.activeSelf);
+        Assert.False(scene.login.LoadingScreen.activeSelf);
+        Assert.Equal(("2", "ivan", "2"), (scene.aws.playerPosition.text, scene.aws.playerName.text, scene.aws.playerScore.text));
+        Assert.Equal(new[] { "hank", "ivan", "gina", null }, Array.ConvertAll(scene.aws.lbName[..4], t => t.text));
+        Assert.Equal(new[] { "3", "2", "1" }, Array.ConvertAll(scene.aws.lbScore[..3], t => t.text));
+
+        scene.Do("back");
+        Assert.True(scene.login.MainMenuPanel.activeSelf);
+        Assert.False(scene.login.lbObj.activeSelf);
+    }
+
+    [Fact]
+    public void LeaderboardWithoutASignedInPlayerShowsTheSignInAlert()
+    {
+        Scene scene = Backend.NewDevice();
+        scene.Do("leaderboard");
+        Assert.True(scene.mainScreen.signAlertPopup.activeSelf);
+        Assert.True(scene.login.MainMenuPanel.activeSelf);
+        Assert.False(scene.login.lbObj.activeSelf);
+    }
+
+    [Fact]
+    public void JsonNodeGivesNullForAMissingIndexAndTextForANumber()
+    {
+        JSONNode node = JSON.Parse("{\"top\":[{\"Score\":5}]}");
+        Assert.Equal("5", (string)node["top"][0]["Score"]);
+        Assert.Null((string)node["top"][9]["PlayerName"]);
+    }
+}
