@@ -135,7 +135,7 @@ public class Scene
     public string Screen()
     {
         var lines = new List<string>();
-        var panels = Engine.Objects.Where(o => o.activeSelf && new[] { "MainMenu", "SignIn", "Registration", "Leaderboard", "SignAlert", "GameOver" }.Contains(o.name));
+        var panels = new[] { login.MainMenuPanel, login.SignInPanel, login.RegistrationPanel, login.lbObj, mainScreen.signAlertPopup, gamePlay.gameOverPanel }.Where(p => p.activeSelf);
         lines.Add("panels: " + string.Join(", ", panels.Select(o => o.name)) + (login.LoadingScreen.activeSelf ? " (loading...)" : ""));
         if (login.PopupPanel.activeSelf)
             lines.Add("popup: " + login.popupTxt.text);

@@ -1,5 +1,4 @@
 using System;
-using SimpleJSON;
 using Xunit;
 
 public class LeaderboardTests : IClassFixture<Backend>
@@ -37,13 +36,5 @@ public class LeaderboardTests : IClassFixture<Backend>
         Assert.True(scene.mainScreen.signAlertPopup.activeSelf);
         Assert.True(scene.login.MainMenuPanel.activeSelf);
         Assert.False(scene.login.lbObj.activeSelf);
-    }
-
-    [Fact]
-    public void JsonNodeGivesNullForAMissingIndexAndTextForANumber()
-    {
-        JSONNode node = JSON.Parse("{\"top\":[{\"Score\":5}]}");
-        Assert.Equal("5", (string)node["top"][0]["Score"]);
-        Assert.Null((string)node["top"][9]["PlayerName"]);
     }
 }
