@@ -148,7 +148,8 @@ public class Scene
             for (int i = 0; i < 10 && aws.lbName[i].text != null; i++)
                 lines.Add($"  {i + 1}. {aws.lbName[i].text}, matches {aws.lbMatchesPlayed[i].text}, score {aws.lbScore[i].text}");
         }
-        lines.Add($"score: {gamePlay.scoreText.text}; rings in use: {RingsInUse.Count()} {string.Join(" ", RingsInUse.Select(r => r.transform.localPosition))}; idle balls: {firePool.idleBalls.Count}");
+        List<GameObject> rings = RingsInUse.ToList();
+        lines.Add($"score: {gamePlay.scoreText.text}; rings in use: {rings.Count} {string.Join(" ", rings.Select(r => r.transform.localPosition))}; idle balls: {firePool.idleBalls.Count}");
         return string.Join("\n", lines);
     }
 }
