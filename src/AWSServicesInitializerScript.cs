@@ -122,7 +122,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     }
 
-    public void savePlayerData(string userName,string DeviceID ,int score,string id)
+    public void savePlayerData(string userName,string DeviceID ,int score,string id, int mp = 0)
     {
         
         PlayerEntity DataEntity = new PlayerEntity()
@@ -130,7 +130,8 @@ public class AWSServicesInitializerScript : MonoBehaviour
             PlayerId =id,
             PlayerName = userName,
             PlayerScore=score,
-            deviceId= DeviceID
+            deviceId= DeviceID,
+            matchPlayed = mp
         };
         try
         {
@@ -205,7 +206,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
         {
             if (result.Exception == null)
             {
-                bookRetrieved = result.Result;
+                bookRetrieved = result.Result ?? new DeviceEntity() { deviceid = PlayerID };
                 bookRetrieved.PlayerScore = score;
                 bookRetrieved.matchPlayed = mp;
                 Context.SaveAsync<DeviceEntity>(bookRetrieved, (res) =>
@@ -230,7 +231,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
             Debug.Log("sdsss::::" + result.Exception);
             if (result.Exception == null)
             {
-                bookRetrieved = result.Result;
+                bookRetrieved = result.Result ?? new PlayerEntity() { PlayerId = PlayerID };
                 bookRetrieved.PlayerScore = score;
                 bookRetrieved.matchPlayed = mp;
                 Context.SaveAsync<PlayerEntity>(bookRetrieved, (res) =>
@@ -274,7 +275,14 @@ public class AWSServicesInitializerScript : MonoBehaviour
                             loginPageScript.ShowPopupPanel("LOGIN SUCCESS");
                             string id = playerEntity.PlayerId;
                             PlayerPrefs.SetString("pId", id);
-                            savePlayerData(Controller.userName, Controller.DeviceID, 0, id);
+                            Context.LoadAsync<PlayerEntity>(id, (stored) =>
+                            {
+                                if (stored.Exception == null)
+                                {
+                                    PlayerEntity player = stored.Result ?? new PlayerEntity();
+                                    savePlayerData(Controller.userName, Controller.DeviceID, player.PlayerScore, id, player.matchPlayed);
+                                }
+                            });
 
 
                         }
@@ -297,6 +305,11 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
                     }
 
+                }
+                else
+                {
+                    loginPageScript.LoadingScreen.SetActive(false);
+                    loginPageScript.ShowPopupPanel("LOGIN FAILED");
                 }
             });
         }
@@ -342,61 +355,64 @@ public class AWSServicesInitializerScript : MonoBehaviour
     public void CreateNewPlayer(string emailId)
     {
         loginPageScript.LoadingScreen.SetActive(true);
-        if (!checkIfUserAlreadyRegistered(emailId))
+        checkIfUserAlreadyRegistered(emailId, (isRegistered) =>
         {
-            PlayerLogin DataEntity = new PlayerLogin()
+            if (!isRegistered)
             {
-                PlayerId = System.Guid.NewGuid().ToString(),
-                PlayerName = loginPageScript.RegisteredUsername,
-                emailId = emailId,
-                PlayerPassword = loginPageScript.RegisteredPassword,
-
-            };
-            try
-            {
-                Context.SaveAsync(DataEntity, (result) =>
+                PlayerLogin DataEntity = new PlayerLogin()
                 {
-                    if (result.Exception == null)
-                    {
-                        loginPageScript.LoadingScreen.SetActive(false);
-                        loginPageScript.ShowPopupPanel("Registerd Successfully.");
-                        loginPageScript.HideRegistrationPanel();
-                        Controller.userName = DataEntity.PlayerName;
-                        PlayerPrefs.SetString("userName", Controller.userName);
-                        string id = DataEntity.PlayerId;
-                        PlayerPrefs.SetString("pId", id);
-                        savePlayerData(Controller.userName, Controller.DeviceID, 0, id);
-                        loginPageScript.userName.text = "Welcome, " + Controller.userName;
-                        loginPageScript.userName.gameObject.SetActive(true);
-                        loginPageScript.signInBtn.SetActive(false);
-                        CreateLeaderBoard(id, Controller.userName);
-                        Debug.Log(":: Player Credits data registered");
+                    PlayerId = System.Guid.NewGuid().ToString(),
+                    PlayerName = loginPageScript.RegisteredUsername,
+                    emailId = emailId,
+                    PlayerPassword = loginPageScript.RegisteredPassword,
 
-                    }
-                    else
+                };
+                try
+                {
+                    Context.SaveAsync(DataEntity, (result) =>
                     {
-                        loginPageScript.LoadingScreen.SetActive(false);
-                        loginPageScript.ShowPopupPanel("Registratin Failed.");
-                        Debug.Log(":: Couldn't register player credits data ::" + result.Exception);
-                    }
+                        if (result.Exception == null)
+                        {
+                            loginPageScript.LoadingScreen.SetActive(false);
+                            loginPageScript.ShowPopupPanel("Registerd Successfully.");
+                            loginPageScript.HideRegistrationPanel();
+                            Controller.userName = DataEntity.PlayerName;
+                            PlayerPrefs.SetString("userName", Controller.userName);
+                            string id = DataEntity.PlayerId;
+                            PlayerPrefs.SetString("pId", id);
+                            savePlayerData(Controller.userName, Controller.DeviceID, 0, id);
+                            loginPageScript.userName.text = "Welcome, " + Controller.userName;
+                            loginPageScript.userName.gameObject.SetActive(true);
+                            loginPageScript.signInBtn.SetActive(false);
+                            CreateLeaderBoard(id, Controller.userName);
+                            Debug.Log(":: Player Credits data registered");
 
-                });
+                        }
+                        else
+                        {
+                            loginPageScript.LoadingScreen.SetActive(false);
+                            loginPageScript.ShowPopupPanel("Registratin Failed.");
+                            Debug.Log(":: Couldn't register player credits data ::" + result.Exception);
+                        }
+
+                    });
+                }
+                catch (Exception et)
+                {
+                    loginPageScript.LoadingScreen.SetActive(false);
+                    Debug.Log("Exception::" + et.ToString());
+                }
             }
-            catch (Exception et)
+            else
             {
                 loginPageScript.LoadingScreen.SetActive(false);
-                Debug.Log("Exception::" + et.ToString());
+                loginPageScript.ShowPopupPanel("User Already Registered.");
             }
-        }
-        else
-        {
-            loginPageScript.LoadingScreen.SetActive(false);
-            loginPageScript.ShowPopupPanel("User Already Registered.");
-        }
+        });
 
     }
 
-    bool checkIfUserAlreadyRegistered(string emailId)
+    void checkIfUserAlreadyRegistered(string emailId, Action<bool> onChecked)
     {
         bool isRegistered = false;
 
@@ -423,16 +439,15 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
 
                 }
+                onChecked(isRegistered);
             });
         }
         catch (Exception et)
         {
             Debug.Log("Exception::" + et.ToString());
             isRegistered = false;
+            onChecked(isRegistered);
         }
-
-
-        return isRegistered;
 
     }
 	
@@ -530,9 +545,16 @@ public class AWSServicesInitializerScript : MonoBehaviour
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
         byte[] pData = Encoding.ASCII.GetBytes(PostData.ToCharArray());
-        WWW download = new WWW(url, pData, headers);
+        using WWW download = new WWW(url, pData, headers);
         yield return download;
         Debug.Log("::LOG>>[[::Request::=============>>>" + PostData + "::][::Response::=============>>>" + download.text + "::]]");
+        if (download.error != null)
+        {
+            loginPageScript.LoadingScreen.SetActive(false);
+            loginPageScript.hidelb();
+            loginPageScript.ShowPopupPanel("Leaderboard Failed.");
+            yield break;
+        }
         JSONNode _node = JSONNode.Parse(download.text);
         loginPageScript.LoadingScreen.SetActive(false);
 

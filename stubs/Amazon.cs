@@ -130,8 +130,8 @@ namespace Amazon.DynamoDBv2.DataModel
     }
 
     /// <summary>
-    /// Maps entities by their attributes: strings are stored as S, ints as N. Each call is done, and its
-    /// callback run, before it returns; a failed call gives its exception to the callback.
+    /// Maps entities by their attributes: strings are stored as S, ints as N. Each call is done before it
+    /// returns and its callback runs on the next frame; a failed call gives its exception to the callback.
     /// </summary>
     public class DynamoDBContext
     {
@@ -204,14 +204,18 @@ namespace Amazon.DynamoDBv2.DataModel
             return field is int ? new Sdk.AttributeValue { N = field.ToString() } : new Sdk.AttributeValue(field.ToString());
         }
 
-        // As the SDK's main-thread dispatcher does, an exception in the callback is logged, not thrown.
+        // As the SDK's main-thread dispatcher does, the callback runs in a later frame, and an exception
+        // in it is logged, not thrown.
         static void Run<T>(Action<AmazonDynamoDBResult<T>> callback, Func<T> call)
         {
             var result = new AmazonDynamoDBResult<T>();
             try { result.Result = call(); }
             catch (Exception e) { result.Exception = e; }
-            try { callback(result); }
-            catch (Exception e) { UnityEngine.Debug.LogError(e); }
+            UnityEngine.Engine.callbacks.Enqueue(() =>
+            {
+                try { callback(result); }
+                catch (Exception e) { UnityEngine.Debug.LogError(e); }
+            });
         }
     }
 }

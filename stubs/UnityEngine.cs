@@ -116,25 +116,29 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The frame loop: Start before a component's first frame, then Update, due Invokes and coroutines.</summary>
+    /// <summary>The frame loop: Start before a component's first frame, then Update, due Invokes, coroutines and callbacks.</summary>
     public static class Engine
     {
         public const float FrameTime = 1f / 60;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<(float due, MonoBehaviour target, string method)> invokes = new List<(float, MonoBehaviour, string)>();
         internal static List<IEnumerator> coroutines = new List<IEnumerator>();
+        internal static Queue<Action> callbacks = new Queue<Action>();
         internal static float time;
 
         public static IEnumerable<GameObject> Objects => objects;
 
-        /// <summary>True while a coroutine waits on a WWW that is not done yet.</summary>
-        public static bool Busy => coroutines.Any(c => c.Current is WWW www && !www.isDone);
+        static bool Waiting => coroutines.Any(c => c.Current is WWW www && !www.isDone);
+
+        /// <summary>True while a coroutine waits on a WWW that is not done yet, or a callback waits for its frame.</summary>
+        public static bool Busy => Waiting || callbacks.Count > 0;
 
         public static void Reset()
         {
             objects.Clear();
             invokes.Clear();
             coroutines.Clear();
+            callbacks.Clear();
             time = 0;
         }
 
@@ -158,6 +162,8 @@ namespace UnityEngine
             foreach (IEnumerator routine in coroutines.ToList())
                 if (!(routine.Current is WWW www && !www.isDone) && !Step(routine))
                     coroutines.Remove(routine);
+            for (int due = callbacks.Count; due > 0; due--)
+                callbacks.Dequeue()();
         }
 
         /// <summary>Runs frames for that much game time.</summary>
@@ -167,12 +173,12 @@ namespace UnityEngine
                 Frame();
         }
 
-        /// <summary>Runs a frame, and after each network answer that a coroutine waits on, another.</summary>
+        /// <summary>Runs a frame, and after each network answer or callback that waits, another.</summary>
         public static void Settle()
         {
             do
             {
-                while (Busy)
+                while (Waiting)
                     System.Threading.Thread.Sleep(5);
                 Frame();
             }
@@ -263,10 +269,14 @@ namespace UnityEngine
         public AndroidJavaClass(string className) { }
     }
 
-    /// <summary>Posts to the URL; text is the response body once done, empty when the request failed.</summary>
-    public class WWW
+    /// <summary>
+    /// Posts to the URL; text is the response body once done, empty when the request failed; error is
+    /// null unless the request failed or its status is not a success.
+    /// </summary>
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
+        readonly Task<HttpResponseMessage> sent;
         readonly Task<string> response;
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -275,11 +285,19 @@ namespace UnityEngine
             foreach (var header in headers)
                 if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value))
                     request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-            response = client.SendAsync(request).ContinueWith(t => t.Result.Content.ReadAsStringAsync()).Unwrap();
+            sent = client.SendAsync(request);
+            response = sent.ContinueWith(t => t.Result.Content.ReadAsStringAsync()).Unwrap();
         }
 
         public bool isDone => response.IsCompleted;
         public string text => response.IsCompletedSuccessfully ? response.Result : "";
+        public string error => !sent.IsCompletedSuccessfully ? "request failed " + sent.Exception?.InnerException.Message : sent.Result.IsSuccessStatusCode ? null : (int)sent.Result.StatusCode + " " + sent.Result.ReasonPhrase;
+
+        public void Dispose()
+        {
+            if (sent.IsCompletedSuccessfully)
+                sent.Result.Dispose();
+        }
     }
 }
 

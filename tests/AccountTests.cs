@@ -22,9 +22,15 @@ public class AccountTests : IClassFixture<Backend>
     public void SignInChecksThePasswordAndSendsAnUnknownEmailToRegistration()
     {
         string email = NewEmail();
-        Backend.NewDevice().Do("register", "alice", email, "secret", email);
-
         Scene scene = Backend.NewDevice();
+        scene.Do("register", "alice", email, "secret", email);
+        scene.Do("hit", "border_left");
+        scene.Do("hit", "spike");
+
+        scene = Backend.NewDevice();
+        scene.Do("signin", "", "secret");
+        Assert.False(scene.login.LoadingScreen.activeSelf);
+        Assert.Equal("LOGIN FAILED", scene.login.popupTxt.text);
         scene.Do("signin", email, "wrong");
         Assert.Equal("LOGIN FAILED", scene.login.popupTxt.text);
         Assert.False(PlayerPrefs.HasKey("pId"));
@@ -32,7 +38,8 @@ public class AccountTests : IClassFixture<Backend>
         scene.Do("signin", email, "secret");
         Assert.Equal("LOGIN SUCCESS", scene.login.popupTxt.text);
         Assert.Equal("Welcome, alice", scene.login.userName.text);
-        Assert.Equal("alice", Backend.Load<PlayerEntity>(scene, PlayerPrefs.GetString("pId")).PlayerName);
+        PlayerEntity player = Backend.Load<PlayerEntity>(scene, PlayerPrefs.GetString("pId"));
+        Assert.Equal(("alice", 1, 1), (player.PlayerName, player.PlayerScore, player.matchPlayed));
 
         scene.Do("signin", NewEmail(), "secret");
         Assert.True(scene.login.RegistrationPanel.activeSelf);
@@ -80,6 +87,7 @@ public class AccountTests : IClassFixture<Backend>
         Console.SetOut(log);
         scene.aws.RetrieveDataEmail(email);
         scene.aws.getPlayerData(PlayerPrefs.GetString("pId"));
+        Engine.Settle();
         Console.SetOut(console);
         Assert.Equal($"OLD USER PlayerId :: {PlayerPrefs.GetString("pId")}\nPhone Number0\n", log.ToString());
     }

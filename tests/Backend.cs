@@ -52,6 +52,7 @@ public sealed class Backend : IDisposable
         var context = (DynamoDBContext)typeof(AWSServicesInitializerScript).GetProperty("Context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene.aws);
         T item = default;
         context.LoadAsync<T>(key, result => item = result.Result);
+        Engine.Settle();
         return item;
     }
 

@@ -26,6 +26,12 @@ public class LeaderboardTests : IClassFixture<Backend>
         scene.Do("back");
         Assert.True(scene.login.MainMenuPanel.activeSelf);
         Assert.False(scene.login.lbObj.activeSelf);
+
+        scene.aws.leaderboardUrl += "/missing";
+        scene.Do("leaderboard");
+        Assert.False(scene.login.LoadingScreen.activeSelf);
+        Assert.False(scene.login.lbObj.activeSelf);
+        Assert.Equal("Leaderboard Failed.", scene.login.popupTxt.text);
     }
 
     [Fact]
