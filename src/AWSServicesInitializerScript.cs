@@ -29,9 +29,6 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     private DynamoDBContext _context;
     public static AWSServicesInitializerScript _instance;
-    public AWSServicesInitializerScript(){
-		
-	}
 
     public Text playerName;
     public Text playerPosition;
@@ -60,12 +57,12 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     void GetDeviceId()
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-        AndroidJavaObject mActivityContext1 = currentActivity.Call<AndroidJavaObject>("getContentResolver");
+        AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
         AndroidJavaClass clsSecure = new AndroidJavaClass("android.provider.Settings$Secure");
-        Controller.DeviceID = clsSecure.CallStatic<string>("getString", mActivityContext1, "android_id");
+        Controller.DeviceID = clsSecure.CallStatic<string>("getString", contentResolver, "android_id");
             Controller.DeviceID = SystemInfo.deviceUniqueIdentifier;
         Debug.Log("Dv 111111111::" + Controller.DeviceID);
         PlayerPrefs.SetString("setdeviceid", Controller.DeviceID);
@@ -122,21 +119,21 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     }
 
-    public void savePlayerData(string userName,string DeviceID ,int score,string id, int mp = 0)
+    public void savePlayerData(string userName,string deviceId ,int score,string id, int mp = 0)
     {
         
-        PlayerEntity DataEntity = new PlayerEntity()
+        PlayerEntity player = new PlayerEntity()
         {
             PlayerId =id,
             PlayerName = userName,
             PlayerScore=score,
-            deviceId= DeviceID,
+            deviceId= deviceId,
             matchPlayed = mp
         };
         try
         {
 
-            Context.SaveAsync(DataEntity, (result) =>
+            Context.SaveAsync(player, (result) =>
             {
                 if (result.Exception == null)
                 {
@@ -157,18 +154,16 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     public void getPlayerData(string PlayerID)
     {
-        PlayerEntity results = null;
-
         try
         {
-            Context.LoadAsync<PlayerEntity>(PlayerID, (result1) =>
+            Context.LoadAsync<PlayerEntity>(PlayerID, (result) =>
             {
-                if (result1.Exception == null)
+                if (result.Exception == null)
                 {
-                    results = result1.Result;
-                    if (results != null)
+                    PlayerEntity player = result.Result;
+                    if (player != null)
                     {
-                        Debug.Log("Phone Number" + results.PlayerPhoneNumber);
+                        Debug.Log("Phone Number" + player.PlayerPhoneNumber);
                     }
                 }
             });
@@ -185,11 +180,10 @@ public class AWSServicesInitializerScript : MonoBehaviour
         {
             if (res.Exception == null)
             {
-                Context.LoadAsync<PlayerEntity>((PlayerID),
+                Context.LoadAsync<PlayerEntity>(PlayerID,
                 (AmazonDynamoDBResult<PlayerEntity> result) =>
                 {
-                    PlayerEntity bookRetrieved = result.Result;
-                    if (bookRetrieved == null)
+                    if (result.Result == null)
                     {
                         Debug.Log("DELTED::::");
                     }
@@ -198,18 +192,17 @@ public class AWSServicesInitializerScript : MonoBehaviour
         });
     }
 
-    public void updatePlayerData( string PlayerID,int score,int mp)
+    public void updatePlayerData( string deviceId,int score,int mp)
     {
-        DeviceEntity bookRetrieved = null;
-        Context.LoadAsync<DeviceEntity>((PlayerID),
+        Context.LoadAsync<DeviceEntity>(deviceId,
         (AmazonDynamoDBResult<DeviceEntity> result) =>
         {
             if (result.Exception == null)
             {
-                bookRetrieved = result.Result ?? new DeviceEntity() { deviceid = PlayerID };
-                bookRetrieved.PlayerScore = score;
-                bookRetrieved.matchPlayed = mp;
-                Context.SaveAsync<DeviceEntity>(bookRetrieved, (res) =>
+                DeviceEntity device = result.Result ?? new DeviceEntity() { deviceid = deviceId };
+                device.PlayerScore = score;
+                device.matchPlayed = mp;
+                Context.SaveAsync<DeviceEntity>(device, (res) =>
                 {
                     if (res.Exception == null)
                     {
@@ -222,19 +215,18 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     public void updatePlayerDataSigned(string PlayerID, int score, int mp)
     {
-        PlayerEntity bookRetrieved = null;
         Debug.Log("ID ::" + PlayerID);
         Debug.Log("sssssssssssss ::" + PlayerID+"::"+ score); 
-        Context.LoadAsync<PlayerEntity>((PlayerID),
+        Context.LoadAsync<PlayerEntity>(PlayerID,
         (AmazonDynamoDBResult<PlayerEntity> result) =>
         {
             Debug.Log("sdsss::::" + result.Exception);
             if (result.Exception == null)
             {
-                bookRetrieved = result.Result ?? new PlayerEntity() { PlayerId = PlayerID };
-                bookRetrieved.PlayerScore = score;
-                bookRetrieved.matchPlayed = mp;
-                Context.SaveAsync<PlayerEntity>(bookRetrieved, (res) =>
+                PlayerEntity player = result.Result ?? new PlayerEntity() { PlayerId = PlayerID };
+                player.PlayerScore = score;
+                player.matchPlayed = mp;
+                Context.SaveAsync<PlayerEntity>(player, (res) =>
                 {
                     if (res.Exception == null)
                     {
@@ -250,15 +242,14 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     public void signInUserData(string emailId)
     {
-        PlayerLogin playerEntity = null;
         loginPageScript.LoadingScreen.SetActive(true);
         try
-            {
-                Context.LoadAsync<PlayerLogin>(emailId, (result) =>
+        {
+            Context.LoadAsync<PlayerLogin>(emailId, (result) =>
             {
                 if (result.Exception == null)
                 {
-                    playerEntity = result.Result;
+                    PlayerLogin playerEntity = result.Result;
                     if (playerEntity != null)
                     {
                         loginPageScript.LoadingScreen.SetActive(false);
@@ -322,15 +313,13 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     public void RetrieveDataEmail(string emailId)
     {
-        PlayerLogin playerEntity = null;
-
         try
         {
             Context.LoadAsync<PlayerLogin>(emailId, (result) =>
             {
                 if (result.Exception == null)
                 {
-                    playerEntity = result.Result;
+                    PlayerLogin playerEntity = result.Result;
                     if (playerEntity != null)
                     {
 
@@ -359,7 +348,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
         {
             if (!isRegistered)
             {
-                PlayerLogin DataEntity = new PlayerLogin()
+                PlayerLogin login = new PlayerLogin()
                 {
                     PlayerId = System.Guid.NewGuid().ToString(),
                     PlayerName = loginPageScript.RegisteredUsername,
@@ -369,16 +358,16 @@ public class AWSServicesInitializerScript : MonoBehaviour
                 };
                 try
                 {
-                    Context.SaveAsync(DataEntity, (result) =>
+                    Context.SaveAsync(login, (result) =>
                     {
                         if (result.Exception == null)
                         {
                             loginPageScript.LoadingScreen.SetActive(false);
                             loginPageScript.ShowPopupPanel("Registerd Successfully.");
                             loginPageScript.HideRegistrationPanel();
-                            Controller.userName = DataEntity.PlayerName;
+                            Controller.userName = login.PlayerName;
                             PlayerPrefs.SetString("userName", Controller.userName);
-                            string id = DataEntity.PlayerId;
+                            string id = login.PlayerId;
                             PlayerPrefs.SetString("pId", id);
                             savePlayerData(Controller.userName, Controller.DeviceID, 0, id);
                             loginPageScript.userName.text = "Welcome, " + Controller.userName;
@@ -414,16 +403,14 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     void checkIfUserAlreadyRegistered(string emailId, Action<bool> onChecked)
     {
-        bool isRegistered = false;
-
-        PlayerLogin playerEntity = null;
         try
         {
             Context.LoadAsync<PlayerLogin>(emailId, (result) =>
             {
+                bool isRegistered = false;
                 if (result.Exception == null)
                 {
-                    playerEntity = result.Result;
+                    PlayerLogin playerEntity = result.Result;
                     if (playerEntity != null)
                     {
 
@@ -445,8 +432,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
         catch (Exception et)
         {
             Debug.Log("Exception::" + et.ToString());
-            isRegistered = false;
-            onChecked(isRegistered);
+            onChecked(false);
         }
 
     }
@@ -454,7 +440,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
 	  
     public void CreateDeviceId()
     {
-        DeviceEntity DataEntity = new DeviceEntity()
+        DeviceEntity device = new DeviceEntity()
         {
             deviceid= Controller.DeviceID,
             PlayerId = System.Guid.NewGuid().ToString(),
@@ -462,7 +448,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
         };
         try
         {
-            Context.SaveAsync(DataEntity, (result) =>
+            Context.SaveAsync(device, (result) =>
             {
                 if (result.Exception == null)
                 {
@@ -485,7 +471,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     public void CreateLeaderBoard(string id,string name)
     {
-        LeaderBoardEntity DataEntity = new LeaderBoardEntity()
+        LeaderBoardEntity entry = new LeaderBoardEntity()
         {
             Season = "S_1",
             PlayerId = id,
@@ -495,7 +481,7 @@ public class AWSServicesInitializerScript : MonoBehaviour
         };
         try
         {
-            Context.SaveAsync(DataEntity, (result) =>
+            Context.SaveAsync(entry, (result) =>
             {
                 if (result.Exception == null)
                 {
@@ -517,37 +503,32 @@ public class AWSServicesInitializerScript : MonoBehaviour
 
     public void updateLeaderBoardData(string PlayerID, int score,int mp, string name)
     {
-        LeaderBoardEntity DataEntity = null;
-
+        LeaderBoardEntity entry = new LeaderBoardEntity()
         {
-            DataEntity = new LeaderBoardEntity()
-            {
-                Season = "S_1",
-                PlayerName = name,
-                Score = score,
-                matchesPlayed = mp.ToString(),
-                PlayerId = PlayerID
-            };
-            Context.SaveAsync(DataEntity, (result) =>
-            {
-                Debug.Log("result.Exception ::" + result.Exception);
+            Season = "S_1",
+            PlayerName = name,
+            Score = score,
+            matchesPlayed = mp.ToString(),
+            PlayerId = PlayerID
+        };
+        Context.SaveAsync(entry, (result) =>
+        {
+            Debug.Log("result.Exception ::" + result.Exception);
 
-            });
-        }
+        });
 
     }
 
     public IEnumerator getLeaderboard(string pid)
     {
         loginPageScript.LoadingScreen.SetActive(true);
-        string url = leaderboardUrl;
-        string PostData = "{\"PlayerId\":\"" + pid + "\",\"Season\":\"S_1\"}";
+        string postData = "{\"PlayerId\":\"" + pid + "\",\"Season\":\"S_1\"}";
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
-        byte[] pData = Encoding.ASCII.GetBytes(PostData.ToCharArray());
-        using WWW download = new WWW(url, pData, headers);
+        byte[] body = Encoding.ASCII.GetBytes(postData);
+        using WWW download = new WWW(leaderboardUrl, body, headers);
         yield return download;
-        Debug.Log("::LOG>>[[::Request::=============>>>" + PostData + "::][::Response::=============>>>" + download.text + "::]]");
+        Debug.Log("::LOG>>[[::Request::=============>>>" + postData + "::][::Response::=============>>>" + download.text + "::]]");
         if (download.error != null)
         {
             loginPageScript.LoadingScreen.SetActive(false);
@@ -555,34 +536,34 @@ public class AWSServicesInitializerScript : MonoBehaviour
             loginPageScript.ShowPopupPanel("Leaderboard Failed.");
             yield break;
         }
-        JSONNode _node = JSONNode.Parse(download.text);
+        JSONNode node = JSONNode.Parse(download.text);
         loginPageScript.LoadingScreen.SetActive(false);
 
-            string playerPosition1 = (string)_node["position"];
-            Debug.Log("poss::" + playerPosition1);
-            playerPosition.text = playerPosition1.ToString();
+            string position = node["position"];
+            Debug.Log("poss::" + position);
+            playerPosition.text = position.ToString();
 
-            string Playername = (string)_node["player"]["PlayerName"];
+            string Playername = node["player"]["PlayerName"];
             playerName.text = Playername;
         Debug.Log("Playername::" + Playername);
 
-        string MatchesPlayed = (string)_node["player"]["matchesPlayed"];
+        string MatchesPlayed = node["player"]["matchesPlayed"];
         Debug.Log("MatchesPlayed::" + MatchesPlayed);
         playerMatchesPlayed.text =MatchesPlayed.ToString();
 
-        string playerScore1 = (string)_node["player"]["Score"];
-        Debug.Log("playerScore::" + playerScore1);
-        playerScore.text = playerScore1.ToString();
+        string score = node["player"]["Score"];
+        Debug.Log("playerScore::" + score);
+        playerScore.text = score.ToString();
 
 
         for (int i = 0; i < 10; i++)
         {
-            string Pname = (string)_node["top"][i]["PlayerName"];
+            string Pname = node["top"][i]["PlayerName"];
             lbName[i].text = Pname;
 
-            string PScore = (string)_node["top"][i]["Score"];
+            string PScore = node["top"][i]["Score"];
             lbScore[i].text = PScore;
-            string mp = (string)_node["top"][i]["matchesPlayed"];
+            string mp = node["top"][i]["matchesPlayed"];
             lbMatchesPlayed[i].text = mp;
         }
     }
